@@ -39,8 +39,8 @@ namespace SMDesktopStatus
 			// The default puts the panel 10 pixels from the right edge of the primary working
 			// area. With a 1920-wide area and a 205-wide form, X is 1920 - 205 - 10 = 1705. A
 			// stored setting overrides this.
-			int targetX = (int)SettingsMonitorControl.GetSetting(@"HKLM\Software\Dorvinor\SM\Agent\DesktopStatusX", SettingType.DWORD, new SettingValue(Screen.PrimaryScreen.WorkingArea.Width - this.Size.Width - 10));
-			int targetY = (int)SettingsMonitorControl.GetSetting(@"HKLM\Software\Dorvinor\SM\Agent\DesktopStatusY", SettingType.DWORD, new SettingValue(10));
+			int targetX = (int)SettingsMonitorControl.GetSetting(@"HKLM\Software\Dorvinor\SM\Agent\DesktopStatusX", SettingType.STInt, new SettingValue(Screen.PrimaryScreen.WorkingArea.Width - this.Size.Width - 10));
+			int targetY = (int)SettingsMonitorControl.GetSetting(@"HKLM\Software\Dorvinor\SM\Agent\DesktopStatusY", SettingType.STInt, new SettingValue(10));
 			this.SetDesktopLocation(targetX, targetY);
 			this.SendToBack();
 		}
@@ -116,7 +116,7 @@ namespace SMDesktopStatus
 
 		private void UpdateLanguage()
 		{
-			string display = (string)SettingsMonitorControl.GetSetting(@"HKCU\Software\Dorvinor\Language", SettingType.SZ, new SettingValue(String.Empty));
+			string display = (string)SettingsMonitorControl.GetSetting(@"HKCU\Software\Dorvinor\Language", SettingType.STString, new SettingValue(String.Empty));
 			// An empty setting means no language has been chosen, so the current culture is kept.
 			if (display.Length > 0)
 			{

@@ -7,18 +7,6 @@ using SettingsWrapper;
 namespace Dorvinor.SM.Common.Objects.Fullname
 {
     /// <summary>
-    /// KT_UNKNOWN is zero and means the sync's Path named none of the known modules.
-    /// </summary>
-    internal enum KeyType
-    {
-        KT_UNKNOWN = 0,
-        KT_LDAP,
-        KT_AD,
-        KT_ADAM,
-        KT_FILE
-    };
-
-    /// <summary>
     /// Works on the first configured sync whose Path names a known sync module. Its subkey name is
     /// substituted for $NAME in every registry path below.
     /// </summary>
@@ -158,14 +146,14 @@ namespace Dorvinor.SM.Common.Objects.Fullname
             {
                 string regPath = "HKCU\\Software\\Dorvinor\\Extensions\\SyncManager\\$NAME\\FileSystemUser".Replace("$NAME", RegistryKey);
                 string user = (string)SettingsMonitorControl.GetSetting(regPath,
-                    SettingType.ST_SZ,
+                    SettingType.STString,
                     new SettingValue(""));
 
                 if (null == user || "" == user)
                 {
                     regPath = "HKCU\\Software\\Dorvinor\\Extensions\\SyncManager\\$NAME\\User".Replace("$NAME", RegistryKey);
                     user = (string)SettingsMonitorControl.GetSetting(regPath,
-                        SettingType.ST_SZ,
+                        SettingType.STString,
                         new SettingValue(""));
                 }
 
@@ -182,7 +170,7 @@ namespace Dorvinor.SM.Common.Objects.Fullname
             {
                 string regPath = "HKLM\\Software\\Dorvinor\\Extensions\\SyncManager\\Syncs\\$NAME\\Servers\\Server1".Replace("$NAME", RegistryKey);
                 return (string)SettingsMonitorControl.GetSetting(regPath,
-                    SettingType.ST_SZ,
+                    SettingType.STString,
                     new SettingValue(""));
             }
         }
@@ -239,7 +227,7 @@ namespace Dorvinor.SM.Common.Objects.Fullname
 
                 string regPath = "HKCU\\Software\\Dorvinor\\Extensions\\SyncManager\\$NAME\\Pwd".Replace("$NAME", RegistryKey);
                 string enc = (string)SettingsMonitorControl.GetSetting(regPath,
-                    SettingType.ST_SZ,
+                    SettingType.STString,
                     new SettingValue(""));
 
                 if ("" != enc)
@@ -262,7 +250,7 @@ namespace Dorvinor.SM.Common.Objects.Fullname
                 string regPath = "HKCU\\Software\\Dorvinor\\Extensions\\SyncManager\\$NAME\\SMSession".Replace("$NAME", RegistryKey);
                 SettingValue value = new SettingValue(new byte[0]);
                 SettingValue session = SettingsMonitorControl.GetSetting(regPath,
-                    SettingType.ST_BINARY,
+                    SettingType.STBinary,
                     value);
 
                 return session.BinaryValue;
@@ -392,7 +380,7 @@ namespace Dorvinor.SM.Common.Objects.Fullname
                 string[] syncs = null;
                 
                 string syncOrdering = (string)SettingsMonitorControl.GetSetting("HKLM\\Software\\Dorvinor\\Extensions\\SyncManager\\SyncOrder",
-                    SettingType.ST_SZ,
+                    SettingType.STString,
                     new SettingValue(""));
 
                 if (null != syncOrdering)
@@ -427,7 +415,7 @@ namespace Dorvinor.SM.Common.Objects.Fullname
 
             string regPath = "HKLM\\Software\\Dorvinor\\Extensions\\SyncManager\\Syncs\\$NAME\\Path".Replace("$NAME", szSync);
             string path = (string)SettingsMonitorControl.GetSetting(regPath,
-                SettingType.ST_SZ,
+                SettingType.STString,
                 new SettingValue(""));
 
             if (-1 < path.IndexOf(SZ_LDAP_DLL, StringComparison.CurrentCultureIgnoreCase))

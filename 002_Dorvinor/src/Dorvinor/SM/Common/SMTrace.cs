@@ -223,7 +223,7 @@ namespace Dorvinor.SM.Common
 						try
 						{
 							string logFullPath = Path.Combine(logPath, file);
-							DateTime creationTime = File.GetCreationTime(logFullPath);
+							DateTime creationTime = File.GetCreationTimeUtc(logFullPath);
 							TimeSpan age = DateTime.UtcNow - creationTime;
 							// Days counts whole days, so with maxLogFileAge 7 a file goes once it
 							// is 8 full days old.
