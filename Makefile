@@ -7,21 +7,31 @@ XUNIT := $(NUGET)xunit.runner.console/2.9.3/tools/net48/xunit.console.exe
 PANEL := 003_SMDesktopStatus/src/bin/Debug/net48/SMDesktopStatus.exe
 AGENT := stubs/agent/bin/SMAgent.exe
 
-build: stubs/lib/libuser32.so
+# The directory server of the tests listens on 127.0.0.1 at this port.
+LDAP_PORT ?= 10389
+STUBS := user32 wldap32 Netapi32 advapi32
+LIBS_user32 := -lX11
+LIBS_wldap32 := -lldap -Wl,--version-script=stubs/wldap32.map
+
+build: $(STUBS:%=stubs/lib/lib%.so)
 	dotnet build -nologo -v q tests/Dorvinor.Tests.csproj
 	dotnet build -nologo -v q -o stubs/agent/bin stubs/agent/SMAgent.csproj
 
-stubs/lib/libuser32.so: stubs/user32.c
+stubs/lib/lib%.so: stubs/%.c $(wildcard stubs/*.map)
 	mkdir -p stubs/lib
-	gcc -Wall -shared -fPIC -o $@ $< -lX11
+	gcc -Wall -shared -fPIC -o $@ $< $(LIBS_$*)
 
-# Both registry hives and the DPAPI keys live in a new temporary folder for each run.
+# Both registry hives, the DPAPI keys and the directory server live in a new temporary folder
+# for each run.
 test: build
-	T=$$(mktemp -d) && HOME=$$T MONO_REGISTRY_PATH=$$T/hklm \
-		xvfb-run -a mono $(XUNIT) tests/bin/Debug/net48/Dorvinor.Tests.dll -noshadow
+	T=$$(mktemp -d) && tests/ldap/slapd.sh $$T $(LDAP_PORT) && \
+	{ HOME=$$T MONO_REGISTRY_PATH=$$T/hklm LDAP_PORT=$(LDAP_PORT) \
+		xvfb-run -a mono $(XUNIT) tests/bin/Debug/net48/Dorvinor.Tests.dll -noshadow; \
+	rc=$$?; kill $$(cat $$T/slapd.pid); exit $$rc; }
 
-# The agent stand-in with OWNER as the session owner, and the panel, on the current display.
+# The panel, and the agent stand-in with OWNER as the session owner, on the current display. The
+# agent reads new owners from the terminal; the panel ends with it.
 start: build
-	$(AGENT) $(OWNER) & AGENT_PID=$$!; mono $(PANEL); kill $$AGENT_PID
+	mono $(PANEL) & PANEL_PID=$$!; mono $(AGENT) $(OWNER); kill $$PANEL_PID
 
 .PHONY: build test start

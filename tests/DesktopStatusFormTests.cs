@@ -1,8 +1,6 @@
 using System;
-using System.Collections.Generic;
 using System.Diagnostics;
 using System.Globalization;
-using System.IO;
 using System.Reflection;
 using System.Threading;
 using System.Windows.Forms;
@@ -19,45 +17,47 @@ namespace Dorvinor.Tests
 	{
 		private CultureInfo m_uiCulture = Thread.CurrentThread.CurrentUICulture;
 		private CultureInfo m_culture = Thread.CurrentThread.CurrentCulture;
+		private SynchronizationContext m_context = SynchronizationContext.Current;
 		private DesktopStatusForm m_form;
-		private Process m_agent;
-		private List<string> m_agentLines = new List<string>();
 
 		public override void Dispose()
 		{
 			if (m_form != null)
-				m_form.Dispose();
-			StopAgent();
+				Shutdown();
 			Thread.CurrentThread.CurrentUICulture = m_uiCulture;
 			Thread.CurrentThread.CurrentCulture = m_culture;
+			SynchronizationContext.SetSynchronizationContext(m_context);
 			base.Dispose();
 		}
 
+		/// <summary>
+		/// As Application.Run does, the panel's thread gets the context that brings the
+		/// registry monitor's events to it.
+		/// </summary>
 		private DesktopStatusForm ShowPanel()
 		{
+			SynchronizationContext.SetSynchronizationContext(new WindowsFormsSynchronizationContext());
 			m_form = new DesktopStatusForm();
 			m_form.Show();
 			Application.DoEvents();
 			return m_form;
 		}
 
+		/// <summary>
+		/// Raises FormClosing as a Windows shutdown does, then disposes the panel.
+		/// </summary>
+		private FormClosingEventArgs Shutdown()
+		{
+			FormClosingEventArgs shutdown = new FormClosingEventArgs(CloseReason.WindowsShutDown, false);
+			typeof(Form).GetMethod("OnFormClosing", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(m_form, new object[] { shutdown });
+			m_form.Dispose();
+			m_form = null;
+			return shutdown;
+		}
+
 		private T Find<T>(string szName) where T : Control
 		{
 			return (T)m_form.Controls.Find(szName, true)[0];
-		}
-
-		/// <summary>
-		/// Runs the panel's message loop until the condition holds, for ten seconds at most.
-		/// </summary>
-		private void WaitFor(Func<bool> condition)
-		{
-			Stopwatch watch = Stopwatch.StartNew();
-			while (!condition())
-			{
-				Assert.True(watch.ElapsedMilliseconds < 10000, "timed out");
-				Application.DoEvents();
-				Thread.Sleep(20);
-			}
 		}
 
 		/// <summary>
@@ -69,41 +69,13 @@ namespace Dorvinor.Tests
 			WaitFor(() => watch.ElapsedMilliseconds > 1200);
 		}
 
-		private void StartAgent(string szOwner)
-		{
-			string szAgent = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, @"../../../../stubs/agent/bin/SMAgent.exe");
-			ProcessStartInfo start = new ProcessStartInfo("mono", "\"" + szAgent + "\" " + szOwner);
-			start.UseShellExecute = false;
-			start.RedirectStandardInput = true;
-			start.RedirectStandardOutput = true;
-			m_agent = Process.Start(start);
-			m_agent.OutputDataReceived += delegate (object sender, DataReceivedEventArgs e) { lock (m_agentLines) m_agentLines.Add(e.Data); };
-			m_agent.BeginOutputReadLine();
-			WaitFor(() => AgentSaid("window "));
-		}
-
-		private void StopAgent()
-		{
-			if (m_agent != null && !m_agent.HasExited)
-			{
-				m_agent.Kill();
-				m_agent.WaitForExit();
-			}
-		}
-
-		private bool AgentSaid(string szStart)
-		{
-			lock (m_agentLines)
-				return m_agentLines.Exists(line => line != null && line.StartsWith(szStart));
-		}
-
 		[Fact]
 		public void PlacedFromTheSettingsOrTenPixelsFromTheRightAndTop()
 		{
 			ShowPanel();
 			Assert.Equal(Screen.PrimaryScreen.WorkingArea.Width - m_form.Width - 10, m_form.Location.X);
 			Assert.Equal(10, m_form.Location.Y);
-			m_form.Dispose();
+			Shutdown();
 
 			Set(Registry.LocalMachine, @"Software\Dorvinor\SM\Agent", "DesktopStatusX", 100);
 			Set(Registry.LocalMachine, @"Software\Dorvinor\SM\Agent", "DesktopStatusY", 200);
@@ -140,6 +112,16 @@ namespace Dorvinor.Tests
 			WaitFor(() => owner.Text == "no owner");
 			m_agent.StandardInput.WriteLine("carol");
 			WaitFor(() => owner.Text == "carol");
+		}
+
+		[Fact]
+		public void TheOwnersFullNameShowsUnderTheOwner()
+		{
+			ConfigureSync("ldapsync.dll", "cn=alice,dc=dorvinor,dc=test", SECRET);
+			StartAgent("alice");
+			ShowPanel();
+			Label fullname = Find<Label>("labelFullname");
+			WaitFor(() => fullname.Text == "Alice Example");
 		}
 
 		[Fact]
@@ -180,9 +162,7 @@ namespace Dorvinor.Tests
 			Application.DoEvents();
 			Assert.False(m_form.IsDisposed);
 
-			FormClosingEventArgs shutdown = new FormClosingEventArgs(CloseReason.WindowsShutDown, false);
-			typeof(Form).GetMethod("OnFormClosing", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(m_form, new object[] { shutdown });
-			Assert.False(shutdown.Cancel);
+			Assert.False(Shutdown().Cancel);
 		}
 	}
 }

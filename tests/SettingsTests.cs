@@ -37,6 +37,19 @@ namespace Dorvinor.Tests
 		}
 
 		[Fact]
+		public void GetSettingSeesWhatAnotherProcessWrote()
+		{
+			string szUserName = @"HKCU\Software\Dorvinor\SM\CurrentUser\UserName";
+			StartAgent("alice");
+			byte[] first = SettingsMonitorControl.GetSetting(szUserName, SettingType.STBinary, new byte[0]).BinaryValue;
+			m_agent.StandardInput.WriteLine("bob");
+			WaitFor(() => AgentSaid("owner bob"));
+			byte[] second = SettingsMonitorControl.GetSetting(szUserName, SettingType.STBinary, new byte[0]).BinaryValue;
+			Assert.NotEmpty(first);
+			Assert.NotEqual(first, second);
+		}
+
+		[Fact]
 		public void EnumerateListsTheSubkeys()
 		{
 			Set(Registry.LocalMachine, @"Software\Dorvinor\Extensions\SyncManager\Syncs\one", "Path", "a");

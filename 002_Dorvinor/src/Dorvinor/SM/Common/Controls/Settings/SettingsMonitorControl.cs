@@ -67,18 +67,21 @@ namespace Dorvinor.SM.Common.Controls.Settings
                             // conversion throws, the catch traces it and Default comes back
                             // unchanged.
                             int dwVal = regCtrl.MGetProfileInt(null, szEntry, Default);
+                            regCtrl.Release();
                             return new SettingValue(dwVal);
                         }
                     case SettingType.STString:
                         {
                             string szVal = regCtrl.MGetProfileString(null, szEntry, Default, true);
+                            regCtrl.Release();
                             return new SettingValue(szVal);
                         }
                     case SettingType.STBinary:
                         {
-                            // Default must carry a non-null BinaryValue, whose length sets the
-                            // read size. Without one the call throws and Default is returned.
+                            // Default must carry a non-null BinaryValue. Without one the call throws
+                            // and Default is returned. The stored value comes back whole.
                             byte[] pbValue = regCtrl.MGetProfileBinary(null, szEntry, Default.BinaryValue, Default.BinaryValue.Length);
+                            regCtrl.Release();
                             return new SettingValue(pbValue);
                         }
                     default:
