@@ -22,10 +22,10 @@ stubs/lib/lib%.so: stubs/%.c $(wildcard stubs/*.map)
 	gcc -Wall -shared -fPIC -o $@ $< $(LIBS_$*)
 
 # Both registry hives, the DPAPI keys and the directory server live in a new temporary folder
-# for each run.
+# for each run. The time zone is west of UTC, so that local and UTC times differ.
 test: build
 	T=$$(mktemp -d) && tests/ldap/slapd.sh $$T $(LDAP_PORT) && \
-	{ HOME=$$T MONO_REGISTRY_PATH=$$T/hklm LDAP_PORT=$(LDAP_PORT) \
+	{ HOME=$$T MONO_REGISTRY_PATH=$$T/hklm LDAP_PORT=$(LDAP_PORT) TZ=Etc/GMT+12 \
 		xvfb-run -a mono $(XUNIT) tests/bin/Debug/net48/Dorvinor.Tests.dll -noshadow; \
 	rc=$$?; kill $$(cat $$T/slapd.pid); exit $$rc; }
 

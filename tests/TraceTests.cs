@@ -48,18 +48,24 @@ namespace Dorvinor.Tests
 			Assert.False(File.Exists(LogFile));
 		}
 
+		/// <summary>
+		/// The run sets a time zone west of UTC, where a local creation time would make every log
+		/// look half a day older.
+		/// </summary>
 		[Fact]
-		public void CleanupRemovesOldLogsAndKeepsNewOnes()
+		public void CleanupRemovesLogsPastTheMaximumAgeInUtc()
 		{
 			string szOld = Path.Combine(m_szLogPath, "SMErrors-2000-01-01.log");
+			string szWeekOld = Path.Combine(m_szLogPath, "SMErrors-2000-01-02.log");
 			File.WriteAllText(szOld, "old");
+			File.WriteAllText(szWeekOld, "a week old");
 			// A file's creation time here is the earlier of its change and write times.
-			File.SetLastWriteTimeUtc(szOld, DateTime.UtcNow.AddDays(-10));
-			File.WriteAllText(LogFile, "new");
+			File.SetLastWriteTimeUtc(szOld, DateTime.UtcNow.AddDays(-8).AddHours(-1));
+			File.SetLastWriteTimeUtc(szWeekOld, DateTime.UtcNow.AddDays(-7).AddHours(-13));
 
 			SMTrace.CleanupLogs(7);
 			Assert.False(File.Exists(szOld));
-			Assert.True(File.Exists(LogFile));
+			Assert.True(File.Exists(szWeekOld));
 		}
 	}
 }
