@@ -120,8 +120,8 @@ namespace Dorvinor.Tests
 			ConfigureSync("ldapsync.dll", "cn=alice,dc=dorvinor,dc=test", SECRET);
 			StartAgent("alice");
 			ShowPanel();
-			Label fullname = Find<Label>("labelFullname");
-			WaitFor(() => fullname.Text == "Alice Example");
+			WaitFor(() => Find<Label>("labelSessionOwner").Text == "alice");
+			Assert.Equal("Alice Example", Find<Label>("labelFullname").Text);
 		}
 
 		[Fact]

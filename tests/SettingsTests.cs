@@ -78,5 +78,19 @@ namespace Dorvinor.Tests
 			Assert.Equal("1", control.GetData(SettingsKeys.Sections.SessionState)[SettingsKeys.Keys.List]);
 			File.Delete(szFile);
 		}
+
+		[Fact]
+		public void TheMonitorReportsAChangeMadeRightAfterStart()
+		{
+			string szKey = @"Software\Dorvinor\SM\CurrentUser";
+			Set(Registry.CurrentUser, szKey, "UserName", new byte[] { 1 });
+			RegistryUtils.RegistryMonitor monitor = new RegistryUtils.RegistryMonitor(RegistryHive.CurrentUser, szKey);
+			bool changed = false;
+			monitor.RegChanged += delegate { changed = true; };
+			monitor.Start();
+			Set(Registry.CurrentUser, szKey, "UserName", new byte[] { 2 });
+			WaitFor(() => changed);
+			monitor.Stop();
+		}
 	}
 }

@@ -41,7 +41,15 @@ namespace RegistryUtils
         {
             m_context = SynchronizationContext.Current;
             m_eventTerminate.Reset();
-            m_thread = new Thread(new ThreadStart(MonitorThread));
+            // The first reading is taken before Start returns, so a change made right after it
+            // is reported too. A key that can't be read raises Error from the thread.
+            string szValues = null;
+            try
+            {
+                szValues = ReadValues();
+            }
+            catch (Exception) { }
+            m_thread = new Thread(delegate () { MonitorThread(szValues); });
             m_thread.IsBackground = true;
             m_thread.Start();
         }
@@ -56,11 +64,10 @@ namespace RegistryUtils
             m_thread = null;
         }
 
-        private void MonitorThread()
+        private void MonitorThread(string szValues)
         {
             try
             {
-                string szValues = ReadValues();
                 while (!m_eventTerminate.WaitOne(INTERVAL_MS))
                 {
                     string szNow = ReadValues();
