@@ -22,17 +22,20 @@ namespace SettingsWrapper
 	}
 
 	/// <summary>
-	/// One registry key, read as the profile calls of the settings layer read it.
+	/// One registry key, read as the profile calls of the settings layer read it. The key is
+	/// opened for each call and closed after it, so no handle is left open for the object's
+	/// callers to release, and each call sees what other processes wrote.
 	/// </summary>
 	public class ManagedCWinRegistry
 	{
 		private const int KEY_SET_VALUE = 0x0002;
 
-		private RegistryKey m_key;
+		private RegistryKey m_hive;
+		private string m_szKeyPath;
 
 		public ManagedCWinRegistry()
 		{
-			m_key = null;
+			m_hive = null;
 		}
 
 		/// <summary>
@@ -41,16 +44,12 @@ namespace SettingsWrapper
 		/// </summary>
 		public ManagedCWinRegistry(eRoot root, string szKeyPath, bool bCreate, SecurityFlags flags)
 		{
-			RegistryKey hive = (root == eRoot.ROOT_LOCAL_MACHINE) ? Registry.LocalMachine : Registry.CurrentUser;
-			if (bCreate)
+			m_hive = (root == eRoot.ROOT_LOCAL_MACHINE) ? Registry.LocalMachine : Registry.CurrentUser;
+			m_szKeyPath = szKeyPath;
+			using (RegistryKey key = bCreate ? m_hive.CreateSubKey(szKeyPath) : m_hive.OpenSubKey(szKeyPath, ((int)flags & KEY_SET_VALUE) != 0))
 			{
-				m_key = hive.CreateSubKey(szKeyPath);
+				new NullVerifier().Verify(key, szKeyPath);
 			}
-			else
-			{
-				m_key = hive.OpenSubKey(szKeyPath, ((int)flags & KEY_SET_VALUE) != 0);
-			}
-			new NullVerifier().Verify(m_key, szKeyPath);
 		}
 
 		public int MGetProfileInt(string szSection, string szEntry, int nDefault)
@@ -87,17 +86,18 @@ namespace SettingsWrapper
 		/// </summary>
 		public string[] MEnumerate(string szSection, bool bKeys)
 		{
-			RegistryKey key = OpenSection(szSection);
-			return bKeys ? key.GetSubKeyNames() : key.GetValueNames();
+			using (RegistryKey key = OpenSection(szSection))
+			{
+				return bKeys ? key.GetSubKeyNames() : key.GetValueNames();
+			}
 		}
 
+		/// <summary>
+		/// Ends the object's use of the key; no handle is held between calls.
+		/// </summary>
 		public void Release()
 		{
-			if (m_key != null)
-			{
-				m_key.Close();
-				m_key = null;
-			}
+			m_hive = null;
 		}
 
 		/// <summary>
@@ -105,15 +105,18 @@ namespace SettingsWrapper
 		/// </summary>
 		private RegistryKey OpenSection(string szSection)
 		{
-			RegistryKey key = (szSection == null) ? m_key : m_key.OpenSubKey(szSection);
-			new NullVerifier().Verify(key, szSection);
+			string szPath = (szSection == null) ? m_szKeyPath : m_szKeyPath + "\\" + szSection;
+			RegistryKey key = m_hive.OpenSubKey(szPath);
+			new NullVerifier().Verify(key, szPath);
 			return key;
 		}
 
 		private object GetValue(string szSection, string szEntry)
 		{
-			RegistryKey key = OpenSection(szSection);
-			return key.GetValue(szEntry, null, RegistryValueOptions.DoNotExpandEnvironmentNames);
+			using (RegistryKey key = OpenSection(szSection))
+			{
+				return key.GetValue(szEntry, null, RegistryValueOptions.DoNotExpandEnvironmentNames);
+			}
 		}
 	}
 }

@@ -67,13 +67,11 @@ namespace Dorvinor.SM.Common.Controls.Settings
                             // conversion throws, the catch traces it and Default comes back
                             // unchanged.
                             int dwVal = regCtrl.MGetProfileInt(null, szEntry, Default);
-                            regCtrl.Release();
                             return new SettingValue(dwVal);
                         }
                     case SettingType.STString:
                         {
                             string szVal = regCtrl.MGetProfileString(null, szEntry, Default, true);
-                            regCtrl.Release();
                             return new SettingValue(szVal);
                         }
                     case SettingType.STBinary:
@@ -81,7 +79,6 @@ namespace Dorvinor.SM.Common.Controls.Settings
                             // Default must carry a non-null BinaryValue. Without one the call throws
                             // and Default is returned. The stored value comes back whole.
                             byte[] pbValue = regCtrl.MGetProfileBinary(null, szEntry, Default.BinaryValue, Default.BinaryValue.Length);
-                            regCtrl.Release();
                             return new SettingValue(pbValue);
                         }
                     default:
