@@ -7,8 +7,9 @@ XUNIT := $(NUGET)xunit.runner.console/2.9.3/tools/net48/xunit.console.exe
 PANEL := 003_SMDesktopStatus/src/bin/Debug/net48/SMDesktopStatus.exe
 AGENT := stubs/agent/bin/SMAgent.exe
 
-# The directory server of the tests listens on 127.0.0.1 at this port.
+# The directory server of the tests listens on 127.0.0.1 at these ports, plain and over SSL.
 LDAP_PORT ?= 10389
+LDAPS_PORT ?= 10636
 STUBS := user32 wldap32 Netapi32 advapi32
 LIBS_user32 := -lX11
 LIBS_wldap32 := -lldap -Wl,--version-script=stubs/wldap32.map
@@ -22,10 +23,12 @@ stubs/lib/lib%.so: stubs/%.c $(wildcard stubs/*.map)
 	gcc -Wall -shared -fPIC -o $@ $< $(LIBS_$*)
 
 # Both registry hives, the DPAPI keys and the directory server live in a new temporary folder
-# for each run. The time zone is west of UTC, so that local and UTC times differ.
+# for each run; libldap trusts the server's certificate. The time zone is west of UTC, so that
+# local and UTC times differ.
 test: build
-	T=$$(mktemp -d) && tests/ldap/slapd.sh $$T $(LDAP_PORT) && \
-	{ HOME=$$T MONO_REGISTRY_PATH=$$T/hklm LDAP_PORT=$(LDAP_PORT) TZ=Etc/GMT+12 \
+	T=$$(mktemp -d) && tests/ldap/slapd.sh $$T $(LDAP_PORT) $(LDAPS_PORT) && \
+	{ HOME=$$T MONO_REGISTRY_PATH=$$T/hklm LDAP_PORT=$(LDAP_PORT) LDAPS_PORT=$(LDAPS_PORT) \
+		LDAPTLS_CACERT=$$T/cert.pem TZ=Etc/GMT+12 \
 		xvfb-run -a mono $(XUNIT) tests/bin/Debug/net48/Dorvinor.Tests.dll -noshadow; \
 	rc=$$?; kill $$(cat $$T/slapd.pid); exit $$rc; }
 

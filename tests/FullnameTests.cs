@@ -1,4 +1,6 @@
+using System;
 using Microsoft.Win32;
+using Dorvinor.SM.Common.Objects.Directory;
 using Dorvinor.SM.Common.Objects.Fullname;
 using Xunit;
 
@@ -17,6 +19,20 @@ namespace Dorvinor.Tests
 		{
 			ConfigureSync("ldapsync.dll", ALICE, SECRET);
 			Assert.Equal("Alice Example", new Fullname().FullUsername);
+		}
+
+		[Fact]
+		public void AConnectionKeepsItsSessionWhenAnotherConnects()
+		{
+			LdapConnection first = new LdapConnection();
+			LdapConnection other = new LdapConnection();
+			first.Connect("127.0.0.1:" + Environment.GetEnvironmentVariable("LDAPS_PORT"), 0);
+			first.Bind(ALICE, "secret");
+			// Nothing listens there: a search on that connection fails.
+			other.Connect("127.0.0.1:1", 0);
+			Assert.Equal("Alice Example", first.GetAttributeValues(ALICE, "cn")[0]);
+			first.Disconnect();
+			other.Disconnect();
 		}
 
 		[Fact]

@@ -52,14 +52,16 @@ namespace Dorvinor.Tests
 		protected const string SECRET = "&<V5C<F5T";
 
 		/// <summary>
-		/// One sync, "Corp", whose Path names the module, on the directory server of the tests.
+		/// One sync, "Corp", whose Path names the module, on the directory server of the tests:
+		/// LDAP on its SSL port.
 		/// </summary>
 		protected static void ConfigureSync(string szModule, string szUser, string szPwd)
 		{
+			string szPort = Environment.GetEnvironmentVariable(szModule == "ldapsync.dll" ? "LDAPS_PORT" : "LDAP_PORT");
 			string szSync = @"Software\Dorvinor\Extensions\SyncManager\Syncs\Corp";
 			string szCredentials = @"Software\Dorvinor\Extensions\SyncManager\Corp";
 			Set(Registry.LocalMachine, szSync, "Path", @"C:\Program Files\Dorvinor\" + szModule);
-			Set(Registry.LocalMachine, szSync + @"\Servers", "Server1", "127.0.0.1:" + Environment.GetEnvironmentVariable("LDAP_PORT"));
+			Set(Registry.LocalMachine, szSync + @"\Servers", "Server1", "127.0.0.1:" + szPort);
 			Set(Registry.CurrentUser, szCredentials, "User", szUser);
 			Set(Registry.CurrentUser, szCredentials, "Pwd", szPwd);
 			Set(Registry.CurrentUser, szCredentials, "SMSession", new byte[] { 1 });

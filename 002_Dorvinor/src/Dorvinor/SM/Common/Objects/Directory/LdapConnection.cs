@@ -10,21 +10,21 @@ namespace Dorvinor.SM.Common.Objects.Directory
 	#region public class LdapConnection
 	public class LdapConnection
 	{
-		#region private static uint hLDAP
-		private static uint hLDAP;
+		#region private IntPtr hLDAP
+		private IntPtr hLDAP;
 		#endregion
 		#region internal LdapConnection()
 		internal LdapConnection() { }
 		#endregion
 		#region internal void Connect(string szHost, uint nPort)
 		/// <summary>
-		/// Equivilant to native ldap_init() function.
+		/// Equivilant to native ldap_init() function, over SSL.
 		/// </summary>
 		internal void Connect(string szHost, uint nPort)
 		{
-            hLDAP = WinLdap.ldap_sslinit(szHost, nPort, 0);
+            hLDAP = WinLdap.ldap_sslinit(szHost, nPort, 1);
 
-            if (hLDAP == 0)
+            if (hLDAP == IntPtr.Zero)
                 throw new LdapException(WinLdap.LdapGetLastError(), "Connect");
 
             IntPtr val;
@@ -69,15 +69,19 @@ namespace Dorvinor.SM.Common.Objects.Directory
 			IntPtr hAttribute	= IntPtr.Zero;
 			IntPtr ppos			= IntPtr.Zero;
 
-			uint hEntry = Search(szBase);
+			IntPtr hSearchResult;
+			IntPtr hEntry = Search(szBase, out hSearchResult);
 			hAttribute  = WinLdap.ldap_first_attribute(hLDAP, hEntry, ref ppos);
 
 			while(hAttribute != IntPtr.Zero)
 			{
 				string szAttribute = Marshal.PtrToStringAnsi(hAttribute); 
                 attributes.Add(szAttribute);
+				WinLdap.ldap_memfree(hAttribute);
 				hAttribute = WinLdap.ldap_next_attribute(hLDAP, hEntry, ppos);
 			}
+			WinLdap.ber_free(ppos, 0);
+			WinLdap.ldap_msgfree(hSearchResult);
 
 			return attributes;
 		}
@@ -91,7 +95,8 @@ namespace Dorvinor.SM.Common.Objects.Directory
 			ArrayList attributeValues = new ArrayList();
 			IntPtr ppAttributeValues = IntPtr.Zero;
 
-			uint hEntry = Search(szBase);
+			IntPtr hSearchResult;
+			IntPtr hEntry = Search(szBase, out hSearchResult);
 
 			ppAttributeValues = WinLdap.ldap_get_values(hLDAP, hEntry, szAttr);
 
@@ -106,6 +111,7 @@ namespace Dorvinor.SM.Common.Objects.Directory
 				}
 				WinLdap.ldap_value_free(ppAttributeValues);
 			}
+			WinLdap.ldap_msgfree(hSearchResult);
 			
 			return attributeValues;
 		}
@@ -118,17 +124,18 @@ namespace Dorvinor.SM.Common.Objects.Directory
         internal void Disconnect()
         {
             WinLdap.ldap_unbind( hLDAP );
-            hLDAP = 0;
+            hLDAP = IntPtr.Zero;
         }
         #endregion
-        #region private uint Search( string szBase )
+        #region private IntPtr Search( string szBase, out IntPtr hSearchResult )
         /// <summary>
-        /// Equivilant to native ldap_search() function.
+        /// Equivilant to native ldap_search() function. The caller frees hSearchResult with
+        /// ldap_msgfree once it is done with the entry.
         /// </summary>
-        private uint Search( string szBase )
+        private IntPtr Search( string szBase, out IntPtr hSearchResult )
         {
-            uint hFirstEntry	= 0;
-            uint hSearchResult	= 0;
+            IntPtr hFirstEntry	= IntPtr.Zero;
+            hSearchResult	= IntPtr.Zero;
 
             uint searchReturn = WinLdap.ldap_search_s(
                 hLDAP,
@@ -142,14 +149,17 @@ namespace Dorvinor.SM.Common.Objects.Directory
 
             if(searchReturn != 0)
             {
+                WinLdap.ldap_msgfree( hSearchResult );
                 throw new LdapException( searchReturn, "Search" );
             }
 
             hFirstEntry = WinLdap.ldap_first_entry( hLDAP, hSearchResult );
 
-            if(hFirstEntry == 0)
+            if(hFirstEntry == IntPtr.Zero)
             {
-                throw new LdapException( WinLdap.LdapGetLastError(), "Search" );
+                LdapException eX = new LdapException( WinLdap.LdapGetLastError(), "Search" );
+                WinLdap.ldap_msgfree( hSearchResult );
+                throw eX;
             }
 
             return hFirstEntry;

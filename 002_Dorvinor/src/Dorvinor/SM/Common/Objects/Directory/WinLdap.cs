@@ -4,8 +4,8 @@ using System.Diagnostics.CodeAnalysis;
 
 namespace Dorvinor.SM.Common.Objects.Directory {
     /// <summary>
-    /// Declares the wldap32 entry points and constants. Connection and message handles are passed
-    /// as uint throughout, so every declaration that takes or returns one must use the same type.
+    /// Declares the wldap32 entry points and constants. Connection and message handles are native
+    /// pointers, passed as IntPtr throughout so that they keep their full size in a 64-bit process.
     /// </summary>
     public class WinLdap {
 
@@ -88,62 +88,62 @@ namespace Dorvinor.SM.Common.Objects.Directory {
         internal static extern string ldap_err2string(uint err);
 
         [DllImport("wldap32.dll")]
-        internal static extern uint ldap_connect(uint ldap, IntPtr timeout);
+        internal static extern uint ldap_connect(IntPtr ldap, IntPtr timeout);
         [DllImport("wldap32.dll")]
-        internal static extern uint ldap_add_s(uint ldap, string dn, IntPtr attrs);
+        internal static extern uint ldap_add_s(IntPtr ldap, string dn, IntPtr attrs);
         [DllImport("wldap32.dll")]
-        internal static extern uint ldap_delete_s(uint ldap, string dn);
+        internal static extern uint ldap_delete_s(IntPtr ldap, string dn);
         [DllImport("wldap32.dll")]
-        internal static extern uint ldap_modify_s(uint ldap, string dn, IntPtr modify);
+        internal static extern uint ldap_modify_s(IntPtr ldap, string dn, IntPtr modify);
         [DllImport("wldap32.dll")]
-        internal static extern uint ldap_init(string host, uint port);
+        internal static extern IntPtr ldap_init(string host, uint port);
         [DllImport("wldap32.dll")]
-        internal static extern uint ldap_sslinit(string host, uint port, int secure);
+        internal static extern IntPtr ldap_sslinit(string host, uint port, int secure);
         [DllImport("wldap32.dll")]
-        internal static extern uint ldap_get_option(uint ldap, int option, out IntPtr outvalue);
+        internal static extern uint ldap_get_option(IntPtr ldap, int option, out IntPtr outvalue);
         [DllImport("wldap32.dll")]
-        internal static extern uint ldap_set_option(uint ldap, uint option, ref IntPtr invalue);
+        internal static extern uint ldap_set_option(IntPtr ldap, uint option, ref IntPtr invalue);
         [DllImport("wldap32.dll")]
-        internal static extern uint ldap_simple_bind_s(uint ldap, string dn, string password);
+        internal static extern uint ldap_simple_bind_s(IntPtr ldap, string dn, string password);
         /// <summary>
         /// On success, result receives a message handle that must later be released with
         /// ldap_msgfree.
         /// </summary>
         [DllImport("wldap32.dll")]
-        internal static extern uint ldap_search_s(uint ld, string search_base, uint scope, string filter, IntPtr attribs, uint attrs_only, ref uint result);
+        internal static extern uint ldap_search_s(IntPtr ld, string search_base, uint scope, string filter, IntPtr attribs, uint attrs_only, ref IntPtr result);
         /// <summary>
         /// The returned array is owned by wldap32 and must be released with ldap_value_free, not
         /// ldap_memfree.
         /// </summary>
         [DllImport("wldap32.dll")]
-        internal static extern IntPtr ldap_get_values(uint ldap, uint message, string attribute);
+        internal static extern IntPtr ldap_get_values(IntPtr ldap, IntPtr message, string attribute);
         [DllImport("wldap32.dll")]
         internal static extern uint ldap_value_free(IntPtr values_ptr);
         [DllImport("wldap32.dll")]
         internal static extern void ber_free(IntPtr pBerElement, int fbuf);
         [DllImport("wldap32.dll")]
-        internal static extern uint ldap_msgfree(uint msg_ptr);
+        internal static extern uint ldap_msgfree(IntPtr msg_ptr);
         [DllImport("wldap32.dll")]
-        internal static extern uint ldap_unbind(uint ldap);
+        internal static extern uint ldap_unbind(IntPtr ldap);
         /// <summary>
         /// Overload taking the DN as a raw pointer, for callers that marshal the string themselves.
         /// </summary>
         [DllImport("wldap32.dll")]
-        internal static extern uint ldap_modify_s(uint ldap, IntPtr dn, IntPtr mods);
+        internal static extern uint ldap_modify_s(IntPtr ldap, IntPtr dn, IntPtr mods);
         [DllImport("wldap32.dll")]
-        internal static extern uint ldap_rename_ext_s(uint ldap, string dn, string newRDN, string newParent, int DeleteOldRDN, IntPtr ServerControls, IntPtr ClientControls);
+        internal static extern uint ldap_rename_ext_s(IntPtr ldap, string dn, string newRDN, string newParent, int DeleteOldRDN, IntPtr ServerControls, IntPtr ClientControls);
         [DllImport("wldap32.dll")]
-        internal static extern uint ldap_first_entry(uint ldap, uint message);
+        internal static extern IntPtr ldap_first_entry(IntPtr ldap, IntPtr message);
         [DllImport("wldap32.dll")]
-        internal static extern uint ldap_next_entry(uint ldap, uint message);
+        internal static extern IntPtr ldap_next_entry(IntPtr ldap, IntPtr message);
         /// <summary>
         /// pBerElement receives an iteration state that must be passed to ldap_next_attribute and
         /// finally freed with ber_free.
         /// </summary>
         [DllImport("wldap32.dll")]
-        internal static extern IntPtr ldap_first_attribute(uint ldap, uint message, ref IntPtr pBerElement);
+        internal static extern IntPtr ldap_first_attribute(IntPtr ldap, IntPtr message, ref IntPtr pBerElement);
         [DllImport("wldap32.dll")]
-        internal static extern IntPtr ldap_next_attribute(uint ldap, uint message, IntPtr pBerElement);
+        internal static extern IntPtr ldap_next_attribute(IntPtr ldap, IntPtr message, IntPtr pBerElement);
         /// <summary>
         /// Releases attribute names from ldap_first_attribute/ldap_next_attribute and DNs from
         /// ldap_get_dn.
@@ -151,7 +151,7 @@ namespace Dorvinor.SM.Common.Objects.Directory {
         [DllImport("wldap32.dll")]
         internal static extern uint ldap_memfree(IntPtr mem_ptr);
         [DllImport("wldap32.dll")]
-        internal static extern IntPtr ldap_get_dn(uint ldap, uint message);
+        internal static extern IntPtr ldap_get_dn(IntPtr ldap, IntPtr message);
         [DllImport("wldap32.dll")]
         internal static extern IntPtr ldap_dn2ufn(string dn);
 

@@ -13,7 +13,7 @@ namespace Dorvinor.SM.Common.Objects.Fullname {
     /// </summary>
     public class Fullname {
 
-        private const int   INT_LDAP_PORT      = 389;
+        private const int   INT_LDAP_PORT      = 636;   // LDAP over SSL
         private const string SZ_LDAP_ATTR_CN    = "cn";
         private const string SZ_AD_ATTR_DISPLAYNAME = "displayName";
 
@@ -54,13 +54,15 @@ namespace Dorvinor.SM.Common.Objects.Fullname {
         /// </summary>
         private string GetUsernameFromLDAP() {
             string szName = "";
+            LdapConnection connection = null;
             try {
                 string szHost       = m_SyncData.Server;
                 if ("" != szHost) {
                     string szUser   = m_SyncData.User;
                     string szPass   = m_SyncData.Password;
-                    LdapConnection connection = new LdapConnection();
-                    // Plain LDAP port 389. Bind must succeed before the attribute read.
+                    connection = new LdapConnection();
+                    // LDAP over SSL, so the bind password is not sent in the clear. Bind must
+                    // succeed before the attribute read.
                     connection.Connect(szHost, INT_LDAP_PORT);
                     connection.Bind(szUser, szPass);
                     // read the full name attribute.
@@ -77,6 +79,7 @@ namespace Dorvinor.SM.Common.Objects.Fullname {
                 }
             }
             catch (Exception eX) {
+                if (null != connection) connection.Disconnect();
                 if (SMTrace.Enabled) SMTrace.TraceEvent(SMTraceLevel.Verbose, LocalizedStrings.TraceLogging.Get("ExceptionCaught"), eX, new System.Diagnostics.StackTrace());
             }
             return szName;
