@@ -1,8 +1,9 @@
 /*
- * Stand-in for the Windows Netapi32.dll, over this machine's account database: only the two
- * calls that NetData makes. The domain controller is this host; a user's full name is the GECOS
+ * Stand-in for the Windows Netapi32.dll, over this machine's account database: only the calls
+ * that NetData makes. The domain controller is this host; a user's full name is the GECOS
  * field of its passwd entry up to the first comma. The strings of USER_INFO_10 are UTF-16, as on
- * Windows. Mono loads it as libNetapi32.so for DllImport("Netapi32.dll").
+ * Windows, and stand in one buffer with it, which NetApiBufferFree frees.
+ * Mono loads it as libNetapi32.so for DllImport("Netapi32.dll").
  */
 #include <iconv.h>
 #include <pwd.h>
@@ -15,11 +16,9 @@
 #define ERROR_INVALID_LEVEL 124
 #define NERR_UserNotFound 2221
 
+/* name, comment, usr_comment and full_name, in that order. */
 struct user_info_10 {
-	char *name;
-	char *comment;
-	char *usr_comment;
-	char *full_name;
+	char *text[4];
 };
 
 /* Converts len bytes of text from one encoding to a new NUL-terminated string in another. */
@@ -50,10 +49,11 @@ int NetGetDCName(const uint16_t *servername, const uint16_t *domainname, char **
 
 int NetUserGetInfo(const uint16_t *servername, const uint16_t *username, int level, struct user_info_10 **bufptr)
 {
-	size_t len = 0;
-	char *name;
+	size_t len = 0, sizes[4], total = sizeof(struct user_info_10);
+	char *name, *texts[4], *dst;
 	struct passwd *pw;
 	struct user_info_10 *info;
+	int i;
 
 	(void)servername;
 	if (level != 10)
@@ -65,11 +65,29 @@ int NetUserGetInfo(const uint16_t *servername, const uint16_t *username, int lev
 	free(name);
 	if (pw == NULL)
 		return NERR_UserNotFound;
-	info = malloc(sizeof *info);
-	info->name = to_utf16(pw->pw_name, strlen(pw->pw_name));
-	info->comment = to_utf16("", 0);
-	info->usr_comment = to_utf16("", 0);
-	info->full_name = to_utf16(pw->pw_gecos, strcspn(pw->pw_gecos, ","));
+	texts[0] = to_utf16(pw->pw_name, strlen(pw->pw_name));
+	texts[1] = to_utf16("", 0);
+	texts[2] = to_utf16("", 0);
+	texts[3] = to_utf16(pw->pw_gecos, strcspn(pw->pw_gecos, ","));
+	for (i = 0; i < 4; i++) {
+		for (sizes[i] = 0; texts[i][sizes[i]] != 0 || texts[i][sizes[i] + 1] != 0; sizes[i] += 2)
+			;
+		sizes[i] += 2;
+		total += sizes[i];
+	}
+	info = malloc(total);
+	dst = (char *)(info + 1);
+	for (i = 0; i < 4; i++) {
+		info->text[i] = memcpy(dst, texts[i], sizes[i]);
+		dst += sizes[i];
+		free(texts[i]);
+	}
 	*bufptr = info;
+	return NERR_Success;
+}
+
+int NetApiBufferFree(void *buffer)
+{
+	free(buffer);
 	return NERR_Success;
 }

@@ -1,9 +1,10 @@
 /*
  * Stand-in for the Windows advapi32.dll: only the calls that SyncData makes. GetUserName is real:
  * the login name of this process's user. The Windows key store behind CryptAcquireContext,
- * CryptGetUserKey, CryptImportKey and CryptDecrypt can't be had here: this plain stand-in keeps
- * no keys, its calls succeed, and CryptDecrypt leaves the data as it is, so a password stored
- * UU-encoded comes back as stored. Mono loads it as libadvapi32.so for DllImport("advapi32.dll").
+ * CryptGetUserKey, CryptImportKey, CryptDecrypt, CryptDestroyKey and CryptReleaseContext can't be
+ * had here: this plain stand-in keeps no keys, its calls succeed, and CryptDecrypt leaves the
+ * data as it is, so a password stored UU-encoded comes back as stored. Mono loads it as
+ * libadvapi32.so for DllImport("advapi32.dll").
  */
 #include <pwd.h>
 #include <string.h>
@@ -52,5 +53,17 @@ int CryptImportKey(void *prov, const unsigned char *data, unsigned int len, void
 int CryptDecrypt(void *key, void *hash, int final, unsigned int flags, unsigned char *data, unsigned int *len)
 {
 	(void)key; (void)hash; (void)final; (void)flags; (void)data; (void)len;
+	return 1;
+}
+
+int CryptDestroyKey(void *key)
+{
+	(void)key;
+	return 1;
+}
+
+int CryptReleaseContext(void *prov, unsigned int flags)
+{
+	(void)prov; (void)flags;
 	return 1;
 }

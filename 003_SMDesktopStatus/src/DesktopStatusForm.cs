@@ -158,6 +158,8 @@ namespace SMDesktopStatus
 				RegistryKey userKey = Registry.CurrentUser.OpenSubKey(@"Software\Dorvinor\SM\CurrentUser");
 				if (userKey != null)
 				{
+					// The key is opened only to see that it exists.
+					userKey.Close();
 					m_usernameMonitor = new RegistryUtils.RegistryMonitor(RegistryHive.CurrentUser, @"Software\Dorvinor\SM\CurrentUser");
 					m_usernameMonitor.RegChanged += new EventHandler(m_usernameMonitor_RegChanged);
 					m_usernameMonitor.Error += new ErrorEventHandler(m_usernameMonitor_Error);

@@ -640,7 +640,7 @@ namespace Dorvinor.SM.Localization {
 
                 private static string FixShortcut(string menuString) 
                 {
-                    System.Text.RegularExpressions.Regex oRegEx = new System.Text.RegularExpressions.Regex(@"(.*)\(\&(\w)\)");
+                    System.Text.RegularExpressions.Regex oRegEx = new System.Text.RegularExpressions.Regex(@"(.*)\(\&(\w)\)(.*)");
                     System.Text.RegularExpressions.Match oMatch = oRegEx.Match(menuString);
 
                     if (oMatch.Success) 
@@ -661,7 +661,7 @@ namespace Dorvinor.SM.Localization {
 
                             if (iOrdinal != -1) 
                             {
-                                menuString = szMenuItem.Insert(iOrdinal, "&").Trim();
+                                menuString = szMenuItem.Insert(iOrdinal, "&").Trim() + oMatch.Groups[3].ToString();
                             }
                         }
                     }

@@ -74,6 +74,7 @@ namespace Dorvinor.SM.Common.Objects.Fullname
 				if (NetAPI.NetGetDCName(null, Domain, out szValue) == (uint)NetAPI.NetStatus.NERR_Success)
 				{
 					m_szDomainServer = Marshal.PtrToStringAuto(szValue);
+					NetAPI.NetApiBufferFree(szValue);
 				}
 
 				return m_szDomainServer;
@@ -96,6 +97,7 @@ namespace Dorvinor.SM.Common.Objects.Fullname
 
 					info = (USER_INFO_10)Marshal.PtrToStructure(szValue, typeof(USER_INFO_10));
 					m_szUsername = info.usri10_full_name;
+					NetAPI.NetApiBufferFree(szValue);
 				}
 
 				return m_szUsername;

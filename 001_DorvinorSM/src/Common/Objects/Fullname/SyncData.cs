@@ -75,7 +75,7 @@ namespace Dorvinor.SM.Common.Objects.Fullname
 
         /// <summary>
         /// Returns an empty string when the session key or the encrypted password is empty, or when
-        /// acquiring the context or a key fails.
+        /// acquiring the context or a key, or the decryption, fails.
         /// </summary>
         internal string Password
         {
@@ -125,10 +125,31 @@ namespace Dorvinor.SM.Common.Objects.Fullname
                         uint dwDataLen = (uint)encPassword.Length;
 
                         // Decryption is in place, so encPassword holds the plaintext bytes
-                        // afterwards. Final is true because the whole value is one block of data.
+                        // afterwards, dwDataLen of them without the padding. Final is true
+                        // because the whole value is one block of data.
                         success = CryptoAPI.CryptDecrypt(m_hKey, IntPtr.Zero, true, 0, encPassword, ref dwDataLen);
 
-                        szValue = Encoding.ASCII.GetString(encPassword);
+                        if (success)
+                        {
+                            szValue = Encoding.ASCII.GetString(encPassword, 0, (int)dwDataLen);
+                        }
+                    }
+
+                    // The keys and the context are released, whichever step failed.
+                    if (IntPtr.Zero != m_hKey)
+                    {
+                        CryptoAPI.CryptDestroyKey(m_hKey);
+                        m_hKey = IntPtr.Zero;
+                    }
+                    if (IntPtr.Zero != m_hXchgKey)
+                    {
+                        CryptoAPI.CryptDestroyKey(m_hXchgKey);
+                        m_hXchgKey = IntPtr.Zero;
+                    }
+                    if (IntPtr.Zero != m_hProv)
+                    {
+                        CryptoAPI.CryptReleaseContext(m_hProv, 0);
+                        m_hProv = IntPtr.Zero;
                     }
                 }
 

@@ -46,11 +46,18 @@ namespace Dorvinor.SM.Common
 			reader.XmlResolver = null;
 
 			// The settings have no ValidationEventHandler, so the first validation error throws
-			// out of Read.
+			// out of Read; the readers and the schema are closed either way.
 			XmlReader vreader = XmlReader.Create(reader, settings);
-			while (vreader.Read());
-
-			sSchema.Close();
+			try
+			{
+				while (vreader.Read());
+			}
+			finally
+			{
+				vreader.Close();
+				reader.Close();
+				sSchema.Close();
+			}
 		}
 	}
 }

@@ -37,15 +37,17 @@ namespace Dorvinor.SM.Common
 			{
 				// The registry is read on every access, so a level change takes effect on the next
 				// trace without a restart.
-				RegistryKey key = Registry.LocalMachine.OpenSubKey(@"Software\Dorvinor\SM\Agent");
-				if (key != null)
+				using (RegistryKey key = Registry.LocalMachine.OpenSubKey(@"Software\Dorvinor\SM\Agent"))
 				{
-					// A missing value means 2 (Error). A missing key or a non-DWORD value means
-					// None.
-					object value = key.GetValue("LoggingLevel", (int)2);
-					if (value != null && value is Int32)
+					if (key != null)
 					{
-						return (int)value;
+						// A missing value means 2 (Error). A missing key or a non-DWORD value means
+						// None.
+						object value = key.GetValue("LoggingLevel", (int)2);
+						if (value != null && value is Int32)
+						{
+							return (int)value;
+						}
 					}
 				}
 				return (int)(SMTraceLevel.None);
@@ -163,10 +165,12 @@ namespace Dorvinor.SM.Common
 		{	
 			string path =  Dorvinor.SM.Common.Controls.Settings.SettingsMonitorControl.GetAppDataPath();
 			
-			RegistryKey key = GetLocalMachineRegKey();
-			// A LogPath value replaces the app data folder.
-			if(key != null)
-				path = key.GetValue("LogPath", path).ToString();
+			using (RegistryKey key = GetLocalMachineRegKey())
+			{
+				// A LogPath value replaces the app data folder.
+				if(key != null)
+					path = key.GetValue("LogPath", path).ToString();
+			}
 
 			return path;
 		}
@@ -177,9 +181,11 @@ namespace Dorvinor.SM.Common
 			string path = GetLogPath();
 			try
 			{
-				RegistryKey key = GetLocalMachineRegKey();
-				if(key != null) // disable file logging altogether by setting the 'LogFile' reg key in HKLM\...\Agent to ''
-					filename = key.GetValue("LogFile", filename).ToString();
+				using (RegistryKey key = GetLocalMachineRegKey())
+				{
+					if(key != null) // disable file logging altogether by setting the 'LogFile' reg key in HKLM\...\Agent to ''
+						filename = key.GetValue("LogFile", filename).ToString();
+				}
 			}
 			catch (System.Security.SecurityException) {}
 			catch (UnauthorizedAccessException) {}
@@ -202,9 +208,11 @@ namespace Dorvinor.SM.Common
 		public static void CleanupLogs(int maxLogFileAge)
 		{
 			string logFile = "";
-			RegistryKey key = GetLocalMachineRegKey();
-			if(key != null)
-				logFile = key.GetValue("LogFile", "").ToString();
+			using (RegistryKey key = GetLocalMachineRegKey())
+			{
+				if(key != null)
+					logFile = key.GetValue("LogFile", "").ToString();
+			}
 
 			// If we're using the defaults..
 			if (logFile.Length == 0)

@@ -25,14 +25,15 @@ namespace Dorvinor.SM.Localization
         }
         /// <summary>
         /// Alters the keyboard shortcut from the format "menu string (&x)" to
-        /// "Menu &string" if the shortcut is embedded in the string. If there is
-        /// no embedded shortcut, the string remains unchanged.
+        /// "Menu &string" if the shortcut is embedded in the string; text after the
+        /// marker, such as "...", is kept. If there is no embedded shortcut, the
+        /// string remains unchanged.
         /// </summary>
         /// <param name="menuString">Menu string to transform</param>
         /// <returns>Transformed menu string</returns>
         private static string FixShortcut(string menuString) 
         {
-            Regex r = new Regex(@"(.*)\(\&(\w)\)");
+            Regex r = new Regex(@"(.*)\(\&(\w)\)(.*)");
             Match m = r.Match(menuString);
             if (m.Success) 
             {
@@ -47,7 +48,7 @@ namespace Dorvinor.SM.Localization
                     }
                     if(index != -1)
                     {
-                        menuString = text.Insert(index, "&").Trim();
+                        menuString = text.Insert(index, "&").Trim() + m.Groups[3].ToString();
                     }
                 }
             }

@@ -28,5 +28,11 @@ namespace Dorvinor.SM.Common.Objects.Fullname {
             [MarshalAs(UnmanagedType.LPWStr)] string domainname, 
             out IntPtr bufptr);
 
+        /// <summary>
+        /// Frees a buffer that NetUserGetInfo or NetGetDCName returned.
+        /// </summary>
+        [DllImport("Netapi32.dll")]
+        internal static extern int NetApiBufferFree(IntPtr Buffer);
+
     }
 }

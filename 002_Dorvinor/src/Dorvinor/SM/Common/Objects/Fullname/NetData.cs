@@ -59,6 +59,7 @@ namespace Dorvinor.SM.Common.Objects.Fullname {
                 int iRetVal = NetAPI.NetGetDCName(null, Domain, out objDomainServerBuffer);
                 if (iRetVal == NetAPI.NERR_Success) {
                     m_szDomainServer = Marshal.PtrToStringAuto(objDomainServerBuffer);
+                    NetAPI.NetApiBufferFree(objDomainServerBuffer);
                 }
                 return m_szDomainServer;
             }
@@ -77,6 +78,7 @@ namespace Dorvinor.SM.Common.Objects.Fullname {
                     USER_INFO_10 objUserInfo = new USER_INFO_10();
                     objUserInfo = (USER_INFO_10)Marshal.PtrToStructure(infoBuffer, typeof(USER_INFO_10));
                     m_szUsername = objUserInfo.usri10_full_name;
+                    NetAPI.NetApiBufferFree(infoBuffer);
                 }
                 return m_szUsername;
             }
