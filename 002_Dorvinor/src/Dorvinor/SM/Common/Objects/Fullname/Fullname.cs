@@ -101,18 +101,21 @@ namespace Dorvinor.SM.Common.Objects.Fullname {
                 // used.
                 string szUserID = SyncData.GetNameFromDN(szUser, out szMethod, out szStem);
                 string szPath2 = "LDAP://" + szServer + @"/" + szStem;
-                System.DirectoryServices.DirectoryEntry entry =
+                // The entry, the searcher and the results are disposed on every path.
+                using (System.DirectoryServices.DirectoryEntry entry =
                     new System.DirectoryServices.DirectoryEntry(szPath2, szUser, szPassword,
-                                    System.DirectoryServices.AuthenticationTypes.Secure);
-                System.DirectoryServices.DirectorySearcher ds = new System.DirectoryServices.DirectorySearcher(entry);
-                // The value is escaped so characters such as * or ( in the name cannot change the
-                // filter.
-                ds.Filter = "(samaccountname=" + EscapeFilterValue(szUserID) + ")";
-                System.DirectoryServices.SearchResultCollection res = ds.FindAll();
-                // Throws when nothing matches, and the indexer below throws when displayName is
-                // absent. Either case ends in the catch and returns "".
-                System.DirectoryServices.SearchResult one = res[0];
-                szName =  one.Properties[SZ_AD_ATTR_DISPLAYNAME][0].ToString();
+                                    System.DirectoryServices.AuthenticationTypes.Secure))
+                using (System.DirectoryServices.DirectorySearcher ds = new System.DirectoryServices.DirectorySearcher(entry)) {
+                    // The value is escaped so characters such as * or ( in the name cannot change
+                    // the filter.
+                    ds.Filter = "(samaccountname=" + EscapeFilterValue(szUserID) + ")";
+                    using (System.DirectoryServices.SearchResultCollection res = ds.FindAll()) {
+                        // Throws when nothing matches, and the indexer below throws when
+                        // displayName is absent. Either case ends in the catch and returns "".
+                        System.DirectoryServices.SearchResult one = res[0];
+                        szName =  one.Properties[SZ_AD_ATTR_DISPLAYNAME][0].ToString();
+                    }
+                }
             }
             catch (Exception eX) {
                 if (SMTrace.Enabled) SMTrace.TraceEvent(SMTraceLevel.Verbose, LocalizedStrings.TraceLogging.Get("ExceptionCaught"), eX, new System.Diagnostics.StackTrace());
