@@ -39,8 +39,8 @@ namespace SMDesktopStatus
 			// The default puts the panel 10 pixels from the right edge of the primary working
 			// area. With a 1920-wide area and a 205-wide form, X is 1920 - 205 - 10 = 1705. A
 			// stored setting overrides this.
-			int targetX = (int)SettingsMonitorControl.GetSetting(@"HKLM\Software\Dorvinor\SM\Agent\DesktopStatusX", SettingType.STInt, new SettingValue(Screen.PrimaryScreen.WorkingArea.Width - this.Size.Width - 10));
-			int targetY = (int)SettingsMonitorControl.GetSetting(@"HKLM\Software\Dorvinor\SM\Agent\DesktopStatusY", SettingType.STInt, new SettingValue(10));
+			int targetX = SettingsMonitorControl.GetSetting(SettingsKeys.Path.DesktopStatusX, SettingType.STInt, new SettingValue(Screen.PrimaryScreen.WorkingArea.Width - this.Size.Width - 10));
+			int targetY = SettingsMonitorControl.GetSetting(SettingsKeys.Path.DesktopStatusY, SettingType.STInt, new SettingValue(10));
 			this.SetDesktopLocation(targetX, targetY);
 			this.SendToBack();
 		}
@@ -116,22 +116,21 @@ namespace SMDesktopStatus
 
 		private void UpdateLanguage()
 		{
-			string display = (string)SettingsMonitorControl.GetSetting(@"HKCU\Software\Dorvinor\Language", SettingType.STString, new SettingValue(String.Empty));
+			string display = SettingsMonitorControl.GetSetting(SettingsKeys.Path.VgoLanguageCU, SettingType.STString, new SettingValue(String.Empty));
 			// An empty setting means no language has been chosen, so the current culture is kept.
 			if (display.Length > 0)
 			{
 				try
 				{
-					LanguageInfo session = (LanguageInfo)LanguageInfo.TransformMap[display];
-					if (session != null && session.m_rfc1766 != null)
+					LanguageInfo language = LanguageInfo.TransformMap[display];
+					if (language != null && language.m_rfc1766 != null)
 					{
 						// Relocalizing happens only when the language differs from the last one
 						// applied, so repeated ticks cost no redraw.
-						if (m_currentLanguage == null || session.m_rfc1766 != m_currentLanguage)
+						if (m_currentLanguage == null || language.m_rfc1766 != m_currentLanguage)
 						{
-							CultureInfo culture = null;
-							culture = Thread.CurrentThread.CurrentUICulture = new CultureInfo(session.m_rfc1766, false);
-							m_currentLanguage = session.m_rfc1766;
+							CultureInfo culture = Thread.CurrentThread.CurrentUICulture = new CultureInfo(language.m_rfc1766, false);
+							m_currentLanguage = language.m_rfc1766;
 							Thread.CurrentThread.CurrentCulture = culture;
 							this.Localize();
 						}

@@ -55,8 +55,7 @@ namespace Dorvinor.SM
             {
                 if (SMTrace.Enabled)
                 {
-                    Object[] objs = { exp, new StackTrace() };
-                    SMTrace.TraceEvent(SMTraceLevel.Error, LocalizedStrings.TraceLogging.Get("ExceptionCaught"), objs);
+                    SMTrace.TraceEvent(SMTraceLevel.Error, LocalizedStrings.TraceLogging.Get("ExceptionCaught"), exp, new StackTrace());
                 }
             }
 

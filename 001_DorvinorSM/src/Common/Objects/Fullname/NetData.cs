@@ -69,12 +69,12 @@ namespace Dorvinor.SM.Common.Objects.Fullname
 		{
 			get
 			{
-				IntPtr szValue;
+				IntPtr bufptr;
 
-				if (NetAPI.NetGetDCName(null, Domain, out szValue) == (uint)NetAPI.NetStatus.NERR_Success)
+				if (NetAPI.NetGetDCName(null, Domain, out bufptr) == (uint)NetAPI.NetStatus.NERR_Success)
 				{
-					m_szDomainServer = Marshal.PtrToStringAuto(szValue);
-					NetAPI.NetApiBufferFree(szValue);
+					m_szDomainServer = Marshal.PtrToStringAuto(bufptr);
+					NetAPI.NetApiBufferFree(bufptr);
 				}
 
 				return m_szDomainServer;
@@ -89,15 +89,13 @@ namespace Dorvinor.SM.Common.Objects.Fullname
 		{
 			get
 			{
-				IntPtr szValue;
+				IntPtr bufptr;
 
-				if (NetAPI.NetUserGetInfo(DomainServer, Account, 10, out szValue) == (uint)NetAPI.NetStatus.NERR_Success)
+				if (NetAPI.NetUserGetInfo(DomainServer, Account, 10, out bufptr) == (uint)NetAPI.NetStatus.NERR_Success)
 				{
-					USER_INFO_10 info = new USER_INFO_10();
-
-					info = (USER_INFO_10)Marshal.PtrToStructure(szValue, typeof(USER_INFO_10));
+					USER_INFO_10 info = (USER_INFO_10)Marshal.PtrToStructure(bufptr, typeof(USER_INFO_10));
 					m_szUsername = info.usri10_full_name;
-					NetAPI.NetApiBufferFree(szValue);
+					NetAPI.NetApiBufferFree(bufptr);
 				}
 
 				return m_szUsername;

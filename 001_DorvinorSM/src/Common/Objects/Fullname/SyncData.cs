@@ -86,38 +86,26 @@ namespace Dorvinor.SM.Common.Objects.Fullname
                 byte[] sessionKey = SessionKey;
                 byte[] encPassword = EncPassword;
 
-                // Convert.ToBoolean on a length is true only for a non-zero length.
-                if (Convert.ToBoolean(sessionKey.Length) && Convert.ToBoolean(encPassword.Length))
+                if (0 != sessionKey.Length && 0 != encPassword.Length)
                 {
-                    string provider = "Microsoft Base Cryptographic Provider v1.0";
-                    uint dwFlags = 0x00000001;
-
-                    // Provider type 1 is PROV_RSA_FULL. The first attempt opens the user's key
-                    // container with no flags.
-                    success = CryptoAPI.CryptAcquireContext(ref m_hProv, ContainerName, provider, dwFlags, 0);
+                    // The first attempt opens the user's key container with no flags.
+                    success = CryptoAPI.CryptAcquireContext(ref m_hProv, ContainerName, CryptoAPI.MS_DEF_PROV, CryptoAPI.PROV_RSA_FULL, 0);
 
                     if (false == success)
                     {
-                        // 0x20 is CRYPT_MACHINE_KEYSET, so the retry looks for the same container
-                        // in the machine key store.
-                        uint create = 0x00000020;
-
-                        success = CryptoAPI.CryptAcquireContext(ref m_hProv, ContainerName, provider, dwFlags, create);
+                        // The retry looks for the same container in the machine key store.
+                        success = CryptoAPI.CryptAcquireContext(ref m_hProv, ContainerName, CryptoAPI.MS_DEF_PROV, CryptoAPI.PROV_RSA_FULL, CryptoAPI.CRYPT_MACHINE_KEYSET);
                     }
 
                     if (success)
                     {
-                        // 1 is AT_KEYEXCHANGE. The stored session key blob is imported with this
-                        // exchange key.
-                        uint exch = 0x00000001;
-                        success = CryptoAPI.CryptGetUserKey(m_hProv, exch, ref m_hXchgKey);
+                        // The stored session key blob is imported with this exchange key.
+                        success = CryptoAPI.CryptGetUserKey(m_hProv, CryptoAPI.AT_KEYEXCHANGE, ref m_hXchgKey);
                     }
 
                     if (success)
                     {
-                        uint dataLen = (uint)sessionKey.Length;
-
-                        success = CryptoAPI.CryptImportKey(m_hProv, sessionKey, dataLen, m_hXchgKey, 0, ref m_hKey);
+                        success = CryptoAPI.CryptImportKey(m_hProv, sessionKey, (uint)sessionKey.Length, m_hXchgKey, 0, ref m_hKey);
                     }
 
                     if (success)
@@ -165,15 +153,15 @@ namespace Dorvinor.SM.Common.Objects.Fullname
         {
             get
             {
-                string regPath = "HKCU\\Software\\Dorvinor\\Extensions\\SyncManager\\$NAME\\FileSystemUser".Replace("$NAME", RegistryKey);
-                string user = (string)SettingsMonitorControl.GetSetting(regPath,
+                string regPath = SettingsKeys.Path.FileSystemUser.Replace("$NAME", RegistryKey);
+                string user = SettingsMonitorControl.GetSetting(regPath,
                     SettingType.STString,
                     new SettingValue(""));
 
                 if (null == user || "" == user)
                 {
-                    regPath = "HKCU\\Software\\Dorvinor\\Extensions\\SyncManager\\$NAME\\User".Replace("$NAME", RegistryKey);
-                    user = (string)SettingsMonitorControl.GetSetting(regPath,
+                    regPath = SettingsKeys.Path.SyncUser.Replace("$NAME", RegistryKey);
+                    user = SettingsMonitorControl.GetSetting(regPath,
                         SettingType.STString,
                         new SettingValue(""));
                 }
@@ -189,8 +177,8 @@ namespace Dorvinor.SM.Common.Objects.Fullname
         {
             get
             {
-                string regPath = "HKLM\\Software\\Dorvinor\\Extensions\\SyncManager\\Syncs\\$NAME\\Servers\\Server1".Replace("$NAME", RegistryKey);
-                return (string)SettingsMonitorControl.GetSetting(regPath,
+                string regPath = SettingsKeys.Path.SyncServer.Replace("$NAME", RegistryKey);
+                return SettingsMonitorControl.GetSetting(regPath,
                     SettingType.STString,
                     new SettingValue(""));
             }
@@ -205,11 +193,9 @@ namespace Dorvinor.SM.Common.Objects.Fullname
         {
             get
             {
-                string szValue = "";
                 string szCryptoKeyContainerType = "";
                 byte[] user = new byte[INT_UNLEN];
-                uint userId = INT_UNLEN;
-                string username;
+                uint userLen = INT_UNLEN;
 
                 switch (m_Type)
                 {
@@ -227,12 +213,10 @@ namespace Dorvinor.SM.Common.Objects.Fullname
                         break;
                 }
 
-                CryptoAPI.GetUserName(user, ref userId);
+                CryptoAPI.GetUserName(user, ref userLen);
                 // The returned length includes the terminating null, hence the -1. For example,
                 // "alice" reports 6 and yields 5 characters.
-                username = Encoding.ASCII.GetString(user).Substring(0, (int)userId - 1); ;
-                szValue = username + " " + szCryptoKeyContainerType;
-                return szValue;
+                return Encoding.ASCII.GetString(user).Substring(0, (int)userLen - 1) + " " + szCryptoKeyContainerType;
             }
         }
 
@@ -246,15 +230,14 @@ namespace Dorvinor.SM.Common.Objects.Fullname
             {
                 byte[] password = new byte[0];
 
-                string regPath = "HKCU\\Software\\Dorvinor\\Extensions\\SyncManager\\$NAME\\Pwd".Replace("$NAME", RegistryKey);
-                string enc = (string)SettingsMonitorControl.GetSetting(regPath,
+                string regPath = SettingsKeys.Path.SyncPassword.Replace("$NAME", RegistryKey);
+                string enc = SettingsMonitorControl.GetSetting(regPath,
                     SettingType.STString,
                     new SettingValue(""));
 
                 if ("" != enc)
                 {
-                    UUCodec codec = new UUCodec();
-                    password = codec.UUDecode(enc);
+                    password = new UUCodec().UUDecode(enc);
                 }
 
                 return password;
@@ -268,13 +251,10 @@ namespace Dorvinor.SM.Common.Objects.Fullname
         {
             get
             {
-                string regPath = "HKCU\\Software\\Dorvinor\\Extensions\\SyncManager\\$NAME\\SMSession".Replace("$NAME", RegistryKey);
-                SettingValue value = new SettingValue(new byte[0]);
-                SettingValue session = SettingsMonitorControl.GetSetting(regPath,
+                string regPath = SettingsKeys.Path.SyncSession.Replace("$NAME", RegistryKey);
+                return SettingsMonitorControl.GetSetting(regPath,
                     SettingType.STBinary,
-                    value);
-
-                return session.BinaryValue;
+                    new SettingValue(new byte[0])).BinaryValue;
             }
         }
 
@@ -400,7 +380,7 @@ namespace Dorvinor.SM.Common.Objects.Fullname
             {
                 string[] syncs = null;
                 
-                string syncOrdering = (string)SettingsMonitorControl.GetSetting("HKLM\\Software\\Dorvinor\\Extensions\\SyncManager\\SyncOrder",
+                string syncOrdering = SettingsMonitorControl.GetSetting(SettingsKeys.Path.SyncOrder,
                     SettingType.STString,
                     new SettingValue(""));
 
@@ -412,7 +392,7 @@ namespace Dorvinor.SM.Common.Objects.Fullname
                     }
                     else
                     {
-                        syncs = SettingsMonitorControl.Enumerate("HKLM\\Software\\Dorvinor\\Extensions\\SyncManager\\Syncs\\");
+                        syncs = SettingsMonitorControl.Enumerate(SettingsKeys.Path.SyncManager);
                     }
                 }
 
@@ -434,8 +414,8 @@ namespace Dorvinor.SM.Common.Objects.Fullname
         {
             KeyType type = KeyType.KT_UNKNOWN;
 
-            string regPath = "HKLM\\Software\\Dorvinor\\Extensions\\SyncManager\\Syncs\\$NAME\\Path".Replace("$NAME", szSync);
-            string path = (string)SettingsMonitorControl.GetSetting(regPath,
+            string regPath = SettingsKeys.Path.SyncPath.Replace("$NAME", szSync);
+            string path = SettingsMonitorControl.GetSetting(regPath,
                 SettingType.STString,
                 new SettingValue(""));
 
@@ -469,10 +449,7 @@ namespace Dorvinor.SM.Common.Objects.Fullname
 
             try
             {
-                string[] domains;
-                string dn = szCN.ToLower();
-
-                domains = SettingsMonitorControl.StringSplit(dn, ",");
+                string[] domains = SettingsMonitorControl.StringSplit(szCN.ToLower(), ",");
 
                 for (int i = 0; i < domains.Length; i++)
                 {

@@ -33,10 +33,10 @@ namespace Dorvinor.SM.Common
 			
 			// An embedded resource with this name wins; the name is read as a file path only when
 			// no such resource exists.
-			Stream br = Assembly.GetExecutingAssembly().GetManifestResourceStream(xmlFile);
-			if(br != null)
+			Stream resource = Assembly.GetExecutingAssembly().GetManifestResourceStream(xmlFile);
+			if(resource != null)
 			{
-				reader = new XmlTextReader(br);
+				reader = new XmlTextReader(resource);
 			}
 			else
 			{

@@ -43,14 +43,14 @@ namespace Dorvinor.SM.Common
 					{
 						// A missing value means 2 (Error). A missing key or a non-DWORD value means
 						// None.
-						object value = key.GetValue("LoggingLevel", (int)2);
-						if (value != null && value is Int32)
+						object value = key.GetValue("LoggingLevel", (int)SMTraceLevel.Error);
+						if (value is Int32)
 						{
 							return (int)value;
 						}
 					}
 				}
-				return (int)(SMTraceLevel.None);
+				return (int)SMTraceLevel.None;
 			}
 		}
 		
@@ -200,8 +200,7 @@ namespace Dorvinor.SM.Common
 			{
 				// Recomputed on every write from the UTC date, so output moves to a new file at
 				// UTC midnight.
-				String name = GetLogFile(DateTime.UtcNow);
-				return name;
+				return GetLogFile(DateTime.UtcNow);
 			}
 		}
 

@@ -76,7 +76,7 @@ namespace Dorvinor.SM.Common.Controls.Settings
 		public static implicit operator string(SettingValue Value)
 		{
 			// Returns null when the value holds no string.
-			return (string)Value.szValue;
+			return Value.szValue;
 		}
 		public byte[] BinaryValue
 		{

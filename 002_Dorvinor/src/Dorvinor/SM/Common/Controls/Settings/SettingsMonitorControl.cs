@@ -24,7 +24,7 @@ namespace Dorvinor.SM.Common.Controls.Settings
             GetAppDataPath();
             memParser = new SettingsWrapper.ManagedCMemParser(false);
             // A missing or empty AppList value leaves the parser without a loaded file.
-            string path = (string)GetSetting(SettingsKeys.Path.AppList, SettingType.STString, "");
+            string path = GetSetting(SettingsKeys.Path.AppList, SettingType.STString, "");
             if (path != null && !path.Equals(""))
             {
                 memParser.LoadFile(path);
@@ -104,7 +104,7 @@ namespace Dorvinor.SM.Common.Controls.Settings
         /// </summary>
         public Hashtable GetData(string szSection)
         {
-            string path = (string)GetSetting(SettingsKeys.Path.AppList, SettingType.STString, "");
+            string path = GetSetting(SettingsKeys.Path.AppList, SettingType.STString, "");
             memParser.LoadFile(path);
             return memParser.Root(szSection);
         }
@@ -117,7 +117,6 @@ namespace Dorvinor.SM.Common.Controls.Settings
         {
             SettingsWrapper.eRoot rRoot = GetRegistryRoot(szLocation);
             string sPath = GetRegistryPath(szLocation);
-            string szEntry = GetRegistryEntry(szLocation);
 
             SettingsWrapper.ManagedCWinRegistry regCtrl = new SettingsWrapper.ManagedCWinRegistry(rRoot, sPath, false, SettingsWrapper.SecurityFlags.KEY_READ | SettingsWrapper.SecurityFlags.KEY_EXECUTE);
 
@@ -126,11 +125,9 @@ namespace Dorvinor.SM.Common.Controls.Settings
 
         public static string[] StringSplit(string szIn, string szDel)
         {
-            string mydel = szDel;
-            char[] del = mydel.ToCharArray();
             // Each character of szDel is a separate delimiter. There are at most 50 tokens, so
             // with more segments the last token keeps the remaining backslashes.
-            return szIn.Split(del, 50);
+            return szIn.Split(szDel.ToCharArray(), 50);
         }
 
         public static string GetAppDataPath()
@@ -203,7 +200,7 @@ namespace Dorvinor.SM.Common.Controls.Settings
             if (1 < tokens.Length)
             {
                 // With a single token there is no value name and "" is returned.
-                szEntry = tokens[(tokens.Length - 1)];
+                szEntry = tokens[tokens.Length - 1];
             }
 
             return szEntry;
@@ -215,7 +212,7 @@ namespace Dorvinor.SM.Common.Controls.Settings
             // of RefreshData.
             try
             {
-                string path = (string)GetSetting(SettingsKeys.Path.AppList, SettingType.STString, "");
+                string path = GetSetting(SettingsKeys.Path.AppList, SettingType.STString, "");
                 memParser.LoadFile(path);
             }
             catch (Exception ex)

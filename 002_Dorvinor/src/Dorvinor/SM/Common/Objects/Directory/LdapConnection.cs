@@ -29,11 +29,11 @@ namespace Dorvinor.SM.Common.Objects.Directory
 
             IntPtr val;
 
-            val = new IntPtr(3);
+            val = new IntPtr(WinLdap.LDAP_VERSION3);
             WinLdap.ldap_set_option(hLDAP, WinLdap.LDAP_OPT_PROTOCOL_VERSION, ref val);
 
-            val = new IntPtr(0);
-            WinLdap.ldap_set_option(hLDAP, 3, ref val);
+            val = new IntPtr(WinLdap.LDAP_NO_LIMIT);
+            WinLdap.ldap_set_option(hLDAP, WinLdap.LDAP_OPT_SIZELIMIT, ref val);
 		}
 		#endregion
 		#region internal void Bind(string szDN, string szPassword)
@@ -46,7 +46,7 @@ namespace Dorvinor.SM.Common.Objects.Directory
 
 			if (nReturn != 0)
 			{
-				IntPtr val = new IntPtr(2);
+				IntPtr val = new IntPtr(WinLdap.LDAP_VERSION2);
 				nReturn = WinLdap.ldap_set_option(hLDAP, WinLdap.LDAP_OPT_PROTOCOL_VERSION, ref val);
 				nReturn = WinLdap.ldap_simple_bind_s(hLDAP, szDN, szPassword);
 
@@ -75,8 +75,7 @@ namespace Dorvinor.SM.Common.Objects.Directory
 
 			while(hAttribute != IntPtr.Zero)
 			{
-				string szAttribute = Marshal.PtrToStringAnsi(hAttribute); 
-                attributes.Add(szAttribute);
+				attributes.Add(Marshal.PtrToStringAnsi(hAttribute));
 				WinLdap.ldap_memfree(hAttribute);
 				hAttribute = WinLdap.ldap_next_attribute(hLDAP, hEntry, ppos);
 			}
@@ -140,7 +139,7 @@ namespace Dorvinor.SM.Common.Objects.Directory
             uint searchReturn = WinLdap.ldap_search_s(
                 hLDAP,
                 szBase,
-                0,                             // Scope
+                WinLdap.LDAP_SCOPE_BASE,       // Scope
                 "(objectClass=*)",             // Filter
                 IntPtr.Zero,                   // Attributes
                 0,                          // AttrsOnly          

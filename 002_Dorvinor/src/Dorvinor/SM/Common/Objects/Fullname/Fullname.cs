@@ -30,8 +30,7 @@ namespace Dorvinor.SM.Common.Objects.Fullname {
         public string FullUsername {
             get {
                 string szUsername = "";
-                KeyType eKeyType = m_SyncData.KeyType;
-                switch (eKeyType) {
+                switch (m_SyncData.KeyType) {
                     case KeyType.KT_LDAP:
                         szUsername = GetUsernameFromLDAP();
                         break;
@@ -100,10 +99,10 @@ namespace Dorvinor.SM.Common.Objects.Fullname {
                 // szUserID becomes the filter value and szStem the search root. szMethod is not
                 // used.
                 string szUserID = SyncData.GetNameFromDN(szUser, out szMethod, out szStem);
-                string szPath2 = "LDAP://" + szServer + @"/" + szStem;
+                string szPath = "LDAP://" + szServer + @"/" + szStem;
                 // The entry, the searcher and the results are disposed on every path.
                 using (System.DirectoryServices.DirectoryEntry entry =
-                    new System.DirectoryServices.DirectoryEntry(szPath2, szUser, szPassword,
+                    new System.DirectoryServices.DirectoryEntry(szPath, szUser, szPassword,
                                     System.DirectoryServices.AuthenticationTypes.Secure))
                 using (System.DirectoryServices.DirectorySearcher ds = new System.DirectoryServices.DirectorySearcher(entry)) {
                     // The value is escaped so characters such as * or ( in the name cannot change
@@ -112,8 +111,7 @@ namespace Dorvinor.SM.Common.Objects.Fullname {
                     using (System.DirectoryServices.SearchResultCollection res = ds.FindAll()) {
                         // Throws when nothing matches, and the indexer below throws when
                         // displayName is absent. Either case ends in the catch and returns "".
-                        System.DirectoryServices.SearchResult one = res[0];
-                        szName =  one.Properties[SZ_AD_ATTR_DISPLAYNAME][0].ToString();
+                        szName = res[0].Properties[SZ_AD_ATTR_DISPLAYNAME][0].ToString();
                     }
                 }
             }
@@ -146,14 +144,11 @@ namespace Dorvinor.SM.Common.Objects.Fullname {
         }
 
         private string GetUsernameFromADAM() {
-            NetData objAdmin = new NetData(m_SyncData.User);
-            return objAdmin.Username;
+            return new NetData(m_SyncData.User).Username;
         }
 
         private string GetUsernameFromFile() {
-            string szNetData = m_SyncData.User.Replace(".", "\\");
-            NetData objStandalone = new NetData(szNetData);
-            return objStandalone.Username;
+            return new NetData(m_SyncData.User.Replace(".", "\\")).Username;
         }
 
     }

@@ -71,12 +71,8 @@ namespace Dorvinor.SM.Common.Objects.Fullname {
                 // Level 10 matches USER_INFO_10. On failure the previous name, or null, is
                 // returned.
                 int iRetVal = NetAPI.NetUserGetInfo(DomainServer, Account, 10, out infoBuffer);
-                if (iRetVal != NetAPI.NERR_Success) {
-                    // Do nothing
-                }
-                else {
-                    USER_INFO_10 objUserInfo = new USER_INFO_10();
-                    objUserInfo = (USER_INFO_10)Marshal.PtrToStructure(infoBuffer, typeof(USER_INFO_10));
+                if (iRetVal == NetAPI.NERR_Success) {
+                    USER_INFO_10 objUserInfo = (USER_INFO_10)Marshal.PtrToStructure(infoBuffer, typeof(USER_INFO_10));
                     m_szUsername = objUserInfo.usri10_full_name;
                     NetAPI.NetApiBufferFree(infoBuffer);
                 }
