@@ -4,7 +4,7 @@ export MONO_IOMAP := all
 export LD_LIBRARY_PATH := $(CURDIR)/stubs/lib
 NUGET := $(shell dotnet nuget locals global-packages --list | sed 's/^global-packages: //')
 XUNIT := $(NUGET)xunit.runner.console/2.9.3/tools/net48/xunit.console.exe
-PANEL := 003_SMDesktopStatus/src/bin/Debug/net48/SMDesktopStatus.exe
+PANEL := SMDesktopStatus/bin/Debug/net48/SMDesktopStatus.exe
 AGENT := stubs/agent/bin/SMAgent.exe
 
 # The directory server of the tests listens on 127.0.0.1 at these ports, plain and over SSL.
