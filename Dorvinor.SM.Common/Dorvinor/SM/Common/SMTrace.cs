@@ -37,7 +37,7 @@ namespace Dorvinor.SM.Common
 			{
 				// The registry is read on every access, so a level change takes effect on the next
 				// trace without a restart.
-				using (RegistryKey key = Registry.LocalMachine.OpenSubKey(@"Software\Dorvinor\SM\Agent"))
+				using (RegistryKey key = GetLocalMachineRegKey())
 				{
 					if (key != null)
 					{
